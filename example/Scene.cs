@@ -7,7 +7,7 @@ public static class Scene {
 	// Prefabs are assets: made once, out of the scene, run only as the copies Instantiate makes.
 	static readonly GameObject tile = Prefab(Part("Tile", Layers.Ground, new Vector3(4, 1, 8), new Vector3(0, 2.5f, 0)));
 	static readonly GameObject water = Prefab(Water());
-	static readonly GameObject trampoline = Prefab(Part("Trampoline", Layers.Ground, new Vector3(4, 1, 2), default, false, Tags.Impulse));
+	static readonly GameObject trampoline = Prefab(Part("Trampoline", Layers.Ground, new Vector3(4, 1, 4), default, false, Tags.Impulse));
 	// A low pad on the end tile that the player's feet walk into.
 	static readonly GameObject final = Prefab(Place(Part("Final", "Default", new Vector3(4, 0.5f, 2), default, true, Tags.Final), 3.25f, 0));
 	static readonly GameObject[] props = { Prefab(Place(new GameObject("Rock"), 3, 2)), Prefab(Place(new GameObject("Bush"), 3, -2)) };
@@ -84,7 +84,7 @@ public static class Scene {
 		flower.AddComponent<Animator>();
 		FlowyBehaviour turret = flower.AddComponent<FlowyBehaviour>();
 		turret.bullet = flowerBullet;
-		turret.shootPlace = Place(new GameObject("shootPlace"), 0.5f, 0, flower.transform).transform;
+		turret.shootPlace = Place(new GameObject("shootPlace"), 1, 0, flower.transform).transform;
 		turret.shootPlace.localRotation = Quaternion.Euler(0, 180, 0);
 		turret.maxBulletCap = 4;
 		turret.inBetweenDelay = 2;

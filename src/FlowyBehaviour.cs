@@ -36,9 +36,10 @@ public class FlowyBehaviour : MonoBehaviour {
 		rechargeAgain = false;
 		anim.SetBool("Shooting", true);
 		shoot = this.tt();
-		// Random.Range with ints excludes the upper bound and is re-evaluated each pass; with
-		// maxBulletCap 1 or less no bullet is queued.
-		for (int i = 0; i < Random.Range(1, maxBulletCap); i++) {
+		// The burst size is drawn once: 1 to maxBulletCap - 1 bullets, since Random.Range with ints
+		// excludes the upper bound.
+		int burst = Random.Range(1, maxBulletCap);
+		for (int i = 0; i < burst; i++) {
 			shoot.Add(0.3f, () => {
 				GameObject bul = GameObject.Instantiate(bullet, shootPlace.position, shootPlace.rotation) as GameObject;
 			});

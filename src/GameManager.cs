@@ -65,14 +65,12 @@ public static class GameManager {
         currentLevel += 1;
     }
 
-    /// <summary>
-    /// envirotraps is not restored here, so water frequency keeps its raised value after a restart.
-    /// </summary>
     public static void StartOver() {
         playerLifes = 4;
         playerLifesCap = 4;
         bulletCap = 3;
         enemyPorcentage = 20;
+        envirotraps = 10;
         money = 0;
         currentLevel = 1;
         doublejump = false;

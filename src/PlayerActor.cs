@@ -143,13 +143,16 @@ public class PlayerActor : MonoBehaviour {
 		}
 		else if(other.gameObject.tag == Tags.Final) {
 			// Level end: shake after one second, drop the World under physics, freeze the player
-			// three seconds later, and reload scene 0 after three more.
+			// three seconds later, and raise the difficulty and reload scene 0 after three more.
 			this.tt().Add(1.0f,() => {
 				Camera.main.GetComponent<CameraShake>().Shake();
 				GameObject.Find("World").GetComponent<Rigidbody>().isKinematic = false;
 			})
 			.Add(3.0f, () => { rBody.isKinematic = true; })
-			.Add(3.0f, () => { SceneManager.LoadScene(0); });
+			.Add(3.0f, () => {
+				GameManager.NextLevelDificult();
+				SceneManager.LoadScene(0);
+			});
 		}
 	}
 	
@@ -165,6 +168,8 @@ public class PlayerActor : MonoBehaviour {
 
 	//Method to take life when we got hitten by something
 	public void TakePlayerLife() {
+		if(noDamage) return;
+
 		SkinnedMeshRenderer render = GetComponentInChildren<SkinnedMeshRenderer>();
 		MeshRenderer gunrender = GetComponentInChildren<MeshRenderer>();
 		//We set an immunity time where we flick between two render effects

@@ -15,7 +15,10 @@ public class PlayerShoot : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
-		recharge = this.tt().Add(rechargeDelay, () => { spentBullets = 0; }).Immutable();
+		recharge = this.tt().Add(rechargeDelay, () => {
+			spentBullets = 0;
+			GameManager.UI.ChangeBullets();
+		}).Immutable();
 	}
 	
 	// Update is called once per frame
@@ -25,6 +28,7 @@ public class PlayerShoot : MonoBehaviour {
 			recharge.Stop();
 			GameObject bull = GameObject.Instantiate(bullet, shotgunHole.position, bullet.transform.rotation) as GameObject;
 			spentBullets += 1;
+			GameManager.UI.ChangeBullets();
 		}
 		
 		if(Input.GetButtonUp(Buttons.Shoot)) {
