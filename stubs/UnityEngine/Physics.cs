@@ -58,7 +58,7 @@ namespace UnityEngine {
 	}
 
 	public static class Physics {
-		public static readonly Vector3 gravity = new Vector3(0, -9.81f, 0);
+		static readonly Vector3 gravity = new Vector3(0, -9.81f, 0);
 		internal static readonly HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
 
 		static List<Collider> Colliders() => Object.FindObjectsOfType<Collider>().ToList();
