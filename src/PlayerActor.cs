@@ -56,8 +56,8 @@ public class PlayerActor : MonoBehaviour {
 
 	void Update() {
 		// Read in Update because GetButtonDown is only true for one frame and FixedUpdate may not
-		// run in that frame.
-		jumping = Input.GetButtonDown(Buttons.Jump);
+		// run in that frame; the press is kept until the next FixedUpdate takes it.
+		jumping |= Input.GetButtonDown(Buttons.Jump);
 
 		if (IsGrounded()) {
 			anim.SetFloat("Move", Mathf.Abs(move.horizontalValue));
@@ -90,6 +90,7 @@ public class PlayerActor : MonoBehaviour {
 			jumpsWasted++;
 			resetJumps.Play().Forward();
 		}
+		jumping = false;
 		// Horizontal velocity is set directly from input each step, so horizontal forces from
 		// collisions do not carry over.
 		rBody.velocity = new Vector3(move.horizontalValue, rBody.velocity.y, rBody.velocity.z);

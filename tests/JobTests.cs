@@ -90,7 +90,9 @@ public class JobTests {
 		Play("100");
 		Assert.Equal(0, actor.jumpsWasted);
 		Assert.True(anim.GetBool("Grounded"));
+		// A frame without a fixed step comes before the press is used.
 		Play("1 jump");
+		Engine.Frame(false);
 		Play("10");
 		Assert.True(Player.transform.position.y > 1.5f);
 	}

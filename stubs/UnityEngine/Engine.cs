@@ -32,13 +32,16 @@ namespace UnityEngine {
 
 		internal static void LoadAtFrameEnd(int index) { pendingLoad = index; }
 
-		// One frame: Start for new scripts, one fixed step and physics, Update, coroutines, LateUpdate.
-		public static void Frame() {
+		// One frame: Start for new scripts, one fixed step and physics (none when fixedStep is false,
+		// as at a high frame rate), Update, coroutines, LateUpdate.
+		public static void Frame(bool fixedStep = true) {
 			foreach (MonoBehaviour b in Behaviours().Where(b => !b.started)) {
 				if (b.gameObject.activeInHierarchy) { b.started = true; Call(b, "Start"); }
 			}
-			Each(b => Call(b, "FixedUpdate"));
-			Physics.Step();
+			if (fixedStep) {
+				Each(b => Call(b, "FixedUpdate"));
+				Physics.Step();
+			}
 			Each(b => Call(b, "Update"));
 			Each(b => {
 				foreach (var routine in b.routines.ToList()) {
