@@ -27,8 +27,7 @@ public class EnemyBehaviour : MonoBehaviour {
 		// playerDetected stays false.
 		if(moveSpeed > 0) {
 			detectPlayer.Add(() => {
-				float temp = Vector3.Distance(player.position, transform.position);
-				playerDetected = (temp < detectionDistance);
+				playerDetected = Vector3.Distance(player.position, transform.position) < detectionDistance;
 				// Detection is one-way: once the player is seen the poll stops and the enemy keeps
 				// chasing even if the player gets away.
 				if(playerDetected) { detectPlayer.Stop(); }

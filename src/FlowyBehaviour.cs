@@ -41,7 +41,7 @@ public class FlowyBehaviour : MonoBehaviour {
 		int burst = Random.Range(1, maxBulletCap);
 		for (int i = 0; i < burst; i++) {
 			shoot.Add(0.3f, () => {
-				GameObject bul = GameObject.Instantiate(bullet, shootPlace.position, shootPlace.rotation) as GameObject;
+				GameObject.Instantiate(bullet, shootPlace.position, shootPlace.rotation);
 			});
 		}
 		

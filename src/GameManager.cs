@@ -40,7 +40,7 @@ public static class GameManager {
     }
 
     public static bool IsGameOver() {
-        return (playerLifes <= 0 ? true : false);
+        return playerLifes <= 0;
     }
 
     public static void WonMoney(int enemy, Vector3 pos) {

@@ -32,19 +32,19 @@ public class LevelGenerator : MonoBehaviour {
         randomAmount = GameManager.envirotraps;
         enemiesRmd = GameManager.enemyPorcentage;
 
-        startPoint = GameObject.Instantiate(initialGround) as GameObject;
+        startPoint = GameObject.Instantiate(initialGround);
         startPoint.transform.SetParent(transform);
         startPoint.transform.localScale = Vector3.one;
         startPoint.name = "Start";
         // Start x is a random whole number from -10 to -1, since the int Range excludes 0.
-        startPoint.transform.localPosition = new Vector3(Mathf.RoundToInt(UnityEngine.Random.Range(-10, 0)), -3, 0);
+        startPoint.transform.localPosition = new Vector3(UnityEngine.Random.Range(-10, 0), -3, 0);
         startPoint.transform.localEulerAngles = Vector3.up * -90;
 		//We change the position of the player to start in the same spot than the level's start
 		GameObject.FindGameObjectWithTag(Tags.Player).transform.position = startPoint.transform.position + Vector3.up * 4;
         //We add the start ground to the tiles list
         tiles.Add(startPoint);
 
-        endPoint = GameObject.Instantiate(initialGround) as GameObject;
+        endPoint = GameObject.Instantiate(initialGround);
         endPoint.transform.SetParent(transform);
         endPoint.transform.localScale = Vector3.one;
         endPoint.name = "End";
@@ -53,7 +53,7 @@ public class LevelGenerator : MonoBehaviour {
         endPoint.transform.localPosition = new Vector3(startPoint.transform.localPosition.x + width * 8, startPoint.transform.localPosition.y, 0);
         endPoint.transform.localEulerAngles = Vector3.up * 90;
 		//We set the final bags demostration in the last roof
-		GameObject stage = GameObject.Instantiate(finalObj, endPoint.transform) as GameObject;
+		GameObject stage = GameObject.Instantiate(finalObj, endPoint.transform);
 		stage.transform.localPosition = finalObj.transform.localPosition;
 		stage.transform.localRotation = finalObj.transform.localRotation;
 
@@ -68,7 +68,7 @@ public class LevelGenerator : MonoBehaviour {
         // entries including the end piece.
         for (int i = 1; i < width; i++) {
             if (ShouldntCreate()) {
-                GameObject waterlvl = GameObject.Instantiate(water) as GameObject;
+                GameObject waterlvl = GameObject.Instantiate(water);
                 waterlvl.transform.SetParent(transform);
                 waterlvl.transform.localScale = Vector3.one;
                 waterlvl.transform.localPosition = new Vector3(startTile.x + 8 * i, startTile.y, 0);
@@ -83,7 +83,7 @@ public class LevelGenerator : MonoBehaviour {
                 }
             }
             else {
-                GameObject gro = GameObject.Instantiate(ground) as GameObject;
+                GameObject gro = GameObject.Instantiate(ground);
                 gro.transform.SetParent(transform);
                 gro.transform.localScale = Vector3.one;
                 gro.transform.localEulerAngles = Vector3.up * 90;
@@ -108,7 +108,7 @@ public class LevelGenerator : MonoBehaviour {
                 //We place the enviromental objects
                 if (Random.Range(0, 100) < enviromentRmd) {
                     int groundelement = Random.Range(0, groundObj.Length);
-                    GameObject ground = GameObject.Instantiate(groundObj[groundelement]) as GameObject;
+                    GameObject ground = GameObject.Instantiate(groundObj[groundelement]);
                     ground.transform.parent = tile.transform;
                     ground.transform.localPosition = groundObj[groundelement].transform.localPosition;
                     ground.transform.localRotation = groundObj[groundelement].transform.localRotation;
@@ -118,7 +118,7 @@ public class LevelGenerator : MonoBehaviour {
                 //We place the enemies
                 if (Random.Range(0, 100) < enemiesRmd) {
                     int enem = Random.Range(0, enemiesObj.Length);
-                    GameObject ene = GameObject.Instantiate(enemiesObj[enem]) as GameObject;
+                    GameObject ene = GameObject.Instantiate(enemiesObj[enem]);
                     ene.transform.parent = tile.transform;
                     ene.transform.localPosition = enemiesObj[enem].transform.localPosition;
                     ene.transform.localRotation = enemiesObj[enem].transform.localRotation;
@@ -127,7 +127,7 @@ public class LevelGenerator : MonoBehaviour {
             }
             //We set the trampolines
             else if(tile.layer == LayerMask.NameToLayer(Layers.Water) && tiles[i + 1].layer == LayerMask.NameToLayer(Layers.Water)) {
-                GameObject tram = GameObject.Instantiate(trampoline) as GameObject;
+                GameObject tram = GameObject.Instantiate(trampoline);
                 tram.transform.parent = tile.transform;
                 tram.transform.localPosition = new Vector3(0, 3.6f, 4f);
                 tram.transform.localScale = new Vector3(1, 0.1f, 1);

@@ -26,7 +26,7 @@ public class PlayerShoot : MonoBehaviour {
 		if (Input.GetButtonDown(Buttons.Shoot) && spentBullets < GameManager.bulletCap) {
 			// Each new shot cancels a pending refill, so the delay restarts from the next release.
 			recharge.Stop();
-			GameObject bull = GameObject.Instantiate(bullet, shotgunHole.position, bullet.transform.rotation) as GameObject;
+			GameObject.Instantiate(bullet, shotgunHole.position, bullet.transform.rotation);
 			spentBullets += 1;
 			GameManager.UI.ChangeBullets();
 		}

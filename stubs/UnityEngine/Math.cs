@@ -66,7 +66,6 @@ namespace UnityEngine {
 		public static float Abs(float f) => Math.Abs(f);
 		public static float Clamp01(float f) => f < 0 ? 0 : f > 1 ? 1 : f;
 		public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
-		public static int RoundToInt(float f) => (int)MathF.Round(f);
 	}
 
 	public struct Color {
