@@ -2,14 +2,14 @@ using UnityEngine;
 using matnesis.TeaTime;
 using UnityEngine.SceneManagement;
 
+/// <summary>
+/// Player controller: jumping with a limited count, facing flips, trampoline bounce, damage
+/// with blink immunity, and level end or game over sequences.
+/// </summary>
 //The script requires that the object has this components:
 [RequireComponent(typeof(PlayerMovement))]
 [RequireComponent(typeof(Rigidbody))]
 public class PlayerActor : MonoBehaviour {
-	/// <summary>
-	/// Player controller: jumping with a limited count, facing flips, trampoline bounce, damage
-	/// with blink immunity, and level end or game over sequences.
-	/// </summary>
 	public Transform groundChecker;
 	public LayerMask whatIsGround;
 	public float jumpForce = 350;
